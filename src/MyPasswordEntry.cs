@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace communityhealth
+{
+    /// <summary>
+    /// Adds nothing to Entry. It is a distinct type that a custom renderer can target.
+    /// </summary>
+    public class MyPasswordEntry : Entry
+	{
+        public MyPasswordEntry()
+        {
+        
+        }
+    }
+}
