@@ -17,6 +17,11 @@ namespace communityhealth
 
 		static MobileServiceClient MobileService;
 
+		/// <summary>
+		/// Address of the mobile backend that signs users in and serves the app's data.
+		/// </summary>
+		public static string BackendAddress { get; set; } = "https://mobile-backend.example/";
+
 		public static IInstructorService InstructorService { get; set; }
 
 		public static IProgramService ProgramService { get; set; }

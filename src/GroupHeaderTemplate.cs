@@ -16,7 +16,7 @@ namespace communityhealth
 			var lblHeader = new Label
 			{
 				YAlign = TextAlignment.Center,
-				TextColor = Color.White,
+				TextColor = Xamarin.Forms.Color.White,
 				FontFamily = "Neris-SemiBold",
 				FontSize = 14,
 			};

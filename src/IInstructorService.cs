@@ -11,6 +11,7 @@ namespace communityhealth
     public interface IInstructorService : IDisposable
     {
         void SetInstructors(List<Instructor> instructors);
+        void ClearCache();
         Task<IList<Instructor>> SearchAsync(Filter filter, int sizeLimit, CancellationToken cancellationToken);
     }
 }

@@ -1,11 +1,5 @@
 using System;
 using System.Timers;
-using Android.App;
-using Android.Content;
-using Android.Runtime;
-using Android.Views;
-using Android.Widget;
-using Android.OS;
 
 namespace communityhealth
 {

@@ -246,7 +246,7 @@ namespace communityhealth
 			// A null user means the credentials were rejected; the page stays open and shows the
 			// error text.
 			if (result.user != null) {
-				string AzureURL = "https://mobile-backend.example/";
+				string AzureURL = App.BackendAddress;
 				string UniqueApplicationKey = "YOUR_APPLICATION_KEY";
 				MobileService = new MobileServiceClient (AzureURL,UniqueApplicationKey);
 				// The client must be registered with App before CurrentUser is set, because the

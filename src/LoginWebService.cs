@@ -24,7 +24,7 @@ namespace communityhealth
 				values.Add(new KeyValuePair<string, string>("password", password));
 
 				var content = new FormUrlEncodedContent(values);
-				var response = await httpClient.PostAsync("https://mobile-backend.example/Api/CustomLogin", content);
+				var response = await httpClient.PostAsync(App.BackendAddress + "Api/CustomLogin", content);
 				// The body is read with a blocking .Result after the awaited POST, so this call
 				// finishes on the same path before deserializing.
 				var responseString = response.Content.ReadAsStringAsync().Result;

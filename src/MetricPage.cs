@@ -3,7 +3,6 @@ using System;
 using System.Net.Http;
 using System.Collections.Generic;
 using Microsoft.WindowsAzure.MobileServices;
-using PCLStorage;
 using Xamarin;
 
 namespace communityhealth
@@ -134,6 +133,31 @@ namespace communityhealth
             // Loading starts from the constructor; as an async void call, its failures are handled
             // only inside GetMetrics.
             GetMetrics();
+		}
+
+		/// <summary>
+		/// Posts the staged values, each dated with the picked class date, then closes the page.
+		/// </summary>
+		public async void SaveMetrics()
+		{
+			try
+			{
+				foreach (var metric in metricsToSave)
+				{
+					metric.dateEntered = datePicker.Date;
+				}
+				await App.mobileService.InvokeApiAsync<List<memberMetricRel>, int>("Metric", metricsToSave, HttpMethod.Post, null);
+				await Navigation.PopModalAsync();
+			}
+			catch (MobileServiceInvalidOperationException ex) when (ex.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+			{
+				await DisplayAlert("Error", "Invalid credentials, please log out and back in", "OK");
+			}
+			catch (Exception ex)
+			{
+				await DisplayAlert("Error", "Check your connection and try again", "OK");
+				Insights.Report(ex, new Dictionary<string, string> { { "Action", "SaveMetrics" }, { "View", "MetricPage" } }, Insights.Severity.Warning);
+			}
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using communityhealth.Screens;
 using ImageCircle.Forms.Plugin.Abstractions;
 
 namespace communityhealth

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Microsoft.WindowsAzure.MobileServices;
-using PCLStorage;
 using Xamarin;
 
 namespace communityhealth
