@@ -21,6 +21,7 @@ namespace communityhealth
             BindingContext = new LeftNavViewModel();
             // The Home stack is built here because the master selects the dashboard before this
             // callback is assigned, so the callback never fires for that first selection.
+            App.SetLeftNavViewModel();
             Master = master = new HomeMasterView(App.LeftNavViewModel);
             var pg = new NavigationPage(master.PageSelection) { 
                 BarBackgroundColor = Color.DarkTeal.ToFormsColor(),

@@ -13,6 +13,8 @@ namespace Tests
 	/// </summary>
 	sealed class AppRun : IDisposable
 	{
+		bool stopped;
+
 		public const string Admin = "admin@communityhealth.example";
 		public const string Instructor = "dana@communityhealth.example";
 
@@ -45,7 +47,9 @@ namespace Tests
 
 		public void StopBackend()
 		{
-			Task.Run(() => Backend.DisposeAsync().AsTask()).Wait();
+			if (!stopped)
+				Task.Run(() => Backend.DisposeAsync().AsTask()).Wait();
+			stopped = true;
 		}
 
 		public void Dispose()

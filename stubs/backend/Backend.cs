@@ -117,7 +117,7 @@ namespace Backend
 					.Select(e => (e, s: sessions.FirstOrDefault(s => s.Id == e.SessionId)))
 					.Where(x => x.s != null)
 					.GroupBy(x => x.e.ParticipantId)
-					.Select(g => g.OrderByDescending(x => x.s.StartOffset).First())
+					.Select(g => g.OrderBy(x => IsPast(x.s)).ThenBy(x => IsPast(x.s) ? -x.s.EndOffset : x.s.StartOffset).First())
 					.Select(x => Describe(data.Participants.First(p => p.Id == x.e.ParticipantId), x.e, x.s)));
 			});
 

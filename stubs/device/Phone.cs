@@ -128,8 +128,8 @@ namespace DeviceStandIn
 		/// </summary>
 		public void Set(string command)
 		{
-			var at = command.IndexOf(" = ", StringComparison.Ordinal);
-			var parts = at >= 0 ? new[] { command.Substring(0, at), command.Substring(at + 3) } : command.Split(' ', 2);
+			var at = command.IndexOf('=');
+			var parts = at >= 0 ? new[] { command.Substring(0, at).Trim(), command.Substring(at + 1).Trim() } : command.Split(' ', 2);
 			var target = Find(parts[0]);
 			(target.Set ?? throw new ArgumentException("Nothing to type into: " + parts[0]))(parts.Length > 1 ? parts[1] : "");
 		}

@@ -59,7 +59,7 @@ namespace DeviceStandIn
 		public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
 		public Color GetNamedColor(string name) => Color.Default;
 		public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
-		public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+		public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 		public void OpenUriAction(Uri uri) => openUri(uri);
 		public void QuitApplication() => Environment.Exit(0);
 		public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
@@ -75,6 +75,23 @@ namespace DeviceStandIn
 			protected override void EnableTimer() { }
 			protected override void DisableTimer() { }
 		}
+	}
+
+	/// <summary>
+	/// The app's own file store, a folder under the system's temporary folder.
+	/// </summary>
+	class AppStore : IIsolatedStorageFile
+	{
+		static readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "communityhealth-store")).FullName;
+
+		static string Full(string path) => Path.Combine(root, path);
+
+		public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+		public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+		public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+		public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+		public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+		public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
 	}
 
 	class SystemResources : ISystemResourcesProvider
