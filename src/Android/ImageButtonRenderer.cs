@@ -14,6 +14,8 @@ using AImageButton = Xamarin.Forms.Button;
 using ImageDrawable = Xamarin.Forms.ImageSource;
 using Application = Android.App.Application;
 
+[assembly: ExportRenderer(typeof(communityhealth.ImageButton), typeof(communityhealth.Android.ImageButtonRenderer))]
+
 namespace communityhealth.Android
 {
     /// <summary>

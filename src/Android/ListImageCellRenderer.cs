@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using View = Android.Views.View;
 
+[assembly: ExportCell(typeof(communityhealth.ListImageCell), typeof(communityhealth.Android.ListImageCellRenderer))]
+
 namespace communityhealth.Android
 {
     /// <summary>

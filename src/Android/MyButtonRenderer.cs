@@ -3,6 +3,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(communityhealth.MyButton), typeof(communityhealth.Android.MyButtonRenderer))]
+
 namespace communityhealth.Android
 {
 	/// <summary>

@@ -4,6 +4,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.DatePicker), typeof(communityhealth.Android.MyDatePickerRenderer))]
+
 namespace communityhealth.Android
 {
     /// <summary>

@@ -2,6 +2,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(communityhealth.MyPasswordEntry), typeof(communityhealth.Android.MyPasswordEntryRenderer))]
+
 namespace communityhealth.Android
 {
     /// <summary>

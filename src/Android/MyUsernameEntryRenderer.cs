@@ -2,6 +2,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
 
+[assembly: ExportRenderer(typeof(communityhealth.MyUsernameEntry), typeof(communityhealth.Android.MyUsernameEntryRenderer))]
+
 namespace communityhealth.Android
 {
     /// <summary>
