@@ -190,8 +190,8 @@ namespace communityhealth
 					await DisplayAlert("Error", "Check your connection and try again", "OK");
 					Xamarin.Insights.Report(ex, new Dictionary<string, string>
 						{
-							{ "Action", "GetMetrics" },
-							{ "View", "MetricPage" }
+							{ "Action", "GetData" },
+							{ "View", "DashboardPage" }
 						}, Xamarin.Insights.Severity.Warning);
 				}
 			}
@@ -200,8 +200,8 @@ namespace communityhealth
 				await DisplayAlert("Error", "Check your connection and try again", "OK");
 				Xamarin.Insights.Report (ex, new Dictionary<string, string>
 					{
-						{ "Action", "GetMetrics" },
-						{ "View", "MetricPage" }
+						{ "Action", "GetData" },
+						{ "View", "DashboardPage" }
 					}, Xamarin.Insights.Severity.Warning);
 			}
 		}

@@ -353,7 +353,7 @@ namespace communityhealth
 					indicator.IsVisible = false;
 					await DisplayAlert("Error", "Check your connection and try again", "OK");
 
-					Insights.Report(mex, new Dictionary<string, string> { { "Action", "GetSessions" }, { "View", "Participantsage" } }, Insights.Severity.Warning);
+					Insights.Report(mex, new Dictionary<string, string> { { "Action", "GetSessions" }, { "View", "ParticipantPage" } }, Insights.Severity.Warning);
 				}
 			}
 			catch (Exception ex)
@@ -361,7 +361,7 @@ namespace communityhealth
 				indicator.IsRunning = false;
 				indicator.IsVisible = false;
 				await DisplayAlert("Error", "Check your connection and try again", "OK");
-				Insights.Report(ex, new Dictionary<string, string> { { "Action", "GetSessions" }, { "View", "ParticipantsPage" } }, Insights.Severity.Warning);
+				Insights.Report(ex, new Dictionary<string, string> { { "Action", "GetSessions" }, { "View", "ParticipantPage" } }, Insights.Severity.Warning);
 			}
 
 			// This runs after success and after either catch, so the spinner always ends hidden

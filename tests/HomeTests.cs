@@ -99,7 +99,7 @@ namespace Tests
 			Console.SetError(errors);
 			try
 			{
-				Assert.Contains("!! Error: Check your connection and try again", run.Run("menu", "tap Sessions"));
+				Assert.Contains("!! Error: Check your connection and try again", run.Run("menu", "tap Home"));
 				run.Run("answer OK");
 			}
 			finally
@@ -107,7 +107,7 @@ namespace Tests
 				Console.SetError(standardError);
 			}
 			Assert.Contains("Insights report (Warning): HttpRequestException", errors.ToString());
-			Assert.Contains("View=SessionsListPage", errors.ToString());
+			Assert.Contains("Action=GetData, View=DashboardPage", errors.ToString());
 		}
 	}
 }
