@@ -77,12 +77,6 @@ namespace communityhealth
 
 			email.GestureRecognizers.Add(emailTap);
 
-		    // Both loaders start before program, days, times, location, metrics and indicator are
-		    // assigned below. Their code after the first await touches those fields, so every
-		    // field they use must be assigned before the constructor returns.
-		    GetPic();
-			GetSessions();
-
 			program = new Label { YAlign = TextAlignment.Center, TextColor = Color.White, FontFamily = "Neris-SemiBold", FontSize = 16 };
 
 			Image calendarimg = new Image { Source = "calendar.png" };
@@ -216,6 +210,11 @@ namespace communityhealth
 
 			Title = participant.FullName;
 			Content = stackLayout;
+
+			// Both loaders start once every field they touch is assigned, since an answer that is
+			// already there when awaited runs their code straight away.
+			GetPic();
+			GetSessions();
 		}
 
 		/// <summary>

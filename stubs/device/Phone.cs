@@ -60,8 +60,9 @@ namespace DeviceStandIn
 		}
 
 		/// <summary>
-		/// Runs the main-thread loop until the app is idle: nothing queued, no async handler of the
-		/// app still running (or only ones waiting on an open alert), then shows the screen.
+		/// Runs the main-thread loop until the app is idle: nothing queued here or on the thread
+		/// pool, no async handler of the app still running (or only ones waiting on an open alert),
+		/// then shows the screen.
 		/// </summary>
 		public void Settle(double seconds = 0)
 		{
@@ -77,7 +78,7 @@ namespace DeviceStandIn
 				}
 				if (Refresh())
 					continue;
-				var idle = !loop.Busy || alerts.Count > 0;
+				var idle = (!loop.Busy || alerts.Count > 0) && ThreadPool.PendingWorkItemCount == 0;
 				if (idle && DateTime.UtcNow >= until && DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(100))
 					break;
 			}
