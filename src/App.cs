@@ -100,8 +100,10 @@ namespace communityhealth
 			// Database must already be set before the first resume, or this call throws.
 			UserProfile profile = App.Database.GetUserProfile();
 
-			// With no stored profile, the login page is pushed modally over the current page.
-			if (profile == null)
+			// With no stored profile, the login page is pushed modally over the current page,
+			// unless it is already the page on top.
+			var modals = App.Current.MainPage.Navigation.ModalStack;
+			if (profile == null && !(modals.Count > 0 && modals[modals.Count - 1] is LoginPage))
 			{
 				App.Current.MainPage.Navigation.PushModalAsync(new LoginPage());
 			}

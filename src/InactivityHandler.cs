@@ -11,8 +11,8 @@ namespace communityhealth
         static Timer inactivityTimer;
         public static void Start()
         {
-            // Each call to Start makes a new timer without stopping the previous one, so an
-            // earlier timer keeps running.
+            // Each call to Start stops the previous timer before making a new one.
+            Stop();
             inactivityTimer = new Timer();
             inactivityTimer.Interval = (new TimeSpan(0, 30, 0)).TotalMilliseconds;
             // The Elapsed handler runs on a thread-pool thread, not the UI thread.

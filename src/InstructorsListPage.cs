@@ -101,10 +101,14 @@ namespace communityhealth
 		    var tbi = new ToolbarItem{
         		Icon = (FileImageSource) "sync.png",
         	};
-        	// Sync assumes OnAppearing already created viewModel; if the first load failed,
-        	// viewModel is still null here.
+        	// If the first load failed, viewModel is still null and sync runs that load again.
         	tbi.Clicked += async (object sender, EventArgs e) =>
         	{
+				if (viewModel == null)
+				{
+					OnAppearing();
+					return;
+				}
 				// clear the local data
 				App.InstructorService.ClearCache();
         		// Clearing Groups first empties the list while the reload runs.

@@ -245,7 +245,7 @@ namespace communityhealth
 			handle.Stop ();
 			// A null user means the credentials were rejected; the page stays open and shows the
 			// error text.
-			if (result.user != null) {
+			if (result?.user != null) {
 				string AzureURL = App.BackendAddress;
 				string UniqueApplicationKey = "YOUR_APPLICATION_KEY";
 				MobileService = new MobileServiceClient (AzureURL,UniqueApplicationKey);
@@ -257,7 +257,18 @@ namespace communityhealth
 				// this user without a second sign-in.
 				App.mobileService.CurrentUser.MobileServiceAuthenticationToken = result.authenticationToken;
 				var parameters = new Dictionary<string, string> { { "userName", result.user.userId.Replace("custom:", string.Empty) } };
-				var profile = await App.mobileService.InvokeApiAsync<UserProfile>("UserProfile", HttpMethod.Get, parameters);
+				UserProfile profile;
+				try
+				{
+					profile = await App.mobileService.InvokeApiAsync<UserProfile>("UserProfile", HttpMethod.Get, parameters);
+				}
+				catch (Exception ex)
+				{
+					indicator.IsRunning = false;
+					await DisplayAlert("Error", "Check your connection and try again", "OK");
+					Xamarin.Insights.Report(ex, new Dictionary<string, string>{{"Action", "ExecuteLoginCommand"}, {"View", "LoginPage"}}, Xamarin.Insights.Severity.Warning);
+					return;
+				}
 				// These fields come from the login result, not the profile API, and are filled in
 				// before the profile is saved so the stored copy holds the token.
 				profile.email = result.user.userId.Replace("custom:", string.Empty);
@@ -269,8 +280,7 @@ namespace communityhealth
 				await Navigation.PushModalAsync(new HomeView());
 
 			} else {
-				// Only the failure path resets the spinner and re-shows the error; an exception
-				// from either await leaves the spinner running.
+				// Rejected credentials reset the spinner and show the error text.
 				incorrect.IsVisible = true;
 				indicator.IsRunning = false;
 				login.IsVisible = true;

@@ -13,7 +13,7 @@ namespace communityhealth
         }
 
         public static readonly BindableProperty CustomFontProperty =
-            BindableProperty.Create<MyLabel, string>(p => p.CustomFont, null);
+            BindableProperty.Create<MyButton, string>(p => p.CustomFont, null);
 
         public string CustomFont
         {
@@ -25,7 +25,7 @@ namespace communityhealth
         /// Defaults to 0 when not set.
         /// </summary>
         public static readonly BindableProperty CustomFontSizeProperty =
-            BindableProperty.Create<MyLabel, float>(p => p.CustomFontSize, default(float));
+            BindableProperty.Create<MyButton, float>(p => p.CustomFontSize, default(float));
 
         public float CustomFontSize
         {

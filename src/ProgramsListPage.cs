@@ -81,6 +81,11 @@ namespace communityhealth
 			{
 				indicator.IsRunning = true;
 				indicator.IsVisible = true;
+				if (viewModel == null)
+				{
+					OnAppearing();
+					return;
+				}
 				try
 				{
 					var user_profile = App.Database.GetUserProfile();
@@ -96,8 +101,6 @@ namespace communityhealth
 					}
 					var programs = await App.mobileService.InvokeApiAsync<List<Program>>("Program", HttpMethod.Get, parameters);
 					App.ProgramService.SetPrograms(programs);
-					// Assumes OnAppearing already created viewModel; tapping sync before the first
-					// load finishes leaves it null and lands in the general catch.
 					viewModel.Groups = ProgramGroup.CreateGroups(new ObservableCollection<Program>(programs));
 					listView.ItemsSource = viewModel.Groups;
 					indicator.IsRunning = false;

@@ -62,13 +62,15 @@ namespace communityhealth
 			}
 			lastCancelSource = new CancellationTokenSource();
 			var token = lastCancelSource.Token;
+			var searchText = SearchText;
+			var searchProperty = SearchProperty;
 
 			// FromCurrentSynchronizationContext throws when the calling thread has no
 			// synchronization context; the continuation then runs on that context.
 			service
 				.SearchAsync(search.Filter, 200, token)
 				.ContinueWith(
-					t => OnSearchCompleted(SearchText, SearchProperty, t),
+					t => OnSearchCompleted(searchText, searchProperty, t),
 					token, 
 					TaskContinuationOptions.None, 
 					TaskScheduler.FromCurrentSynchronizationContext()
@@ -91,6 +93,7 @@ namespace communityhealth
 			SetGroupedPrograms();
 
 			Programs = new ObservableCollection<Program>(search.Results);
+			OnPropertyChanged ("Programs");
 			
 			if(SearchCompleted != null)
 			{

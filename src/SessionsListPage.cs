@@ -114,6 +114,11 @@ namespace communityhealth
             {
                 indicator.IsRunning = true;
                 indicator.IsVisible = true;
+                if (viewModel == null)
+                {
+                    OnAppearing();
+                    return;
+                }
                 try
                 {
                     var user = App.Database.GetUserProfile();
@@ -155,8 +160,7 @@ namespace communityhealth
                     }
                     var results = await App.mobileService.InvokeApiAsync<List<Session>>("Session", HttpMethod.Get, dict);
                     // A refresh reuses the existing service and view model and only swaps their
-                    // data. It requires OnAppearing to have succeeded first, since viewModel is
-                    // null otherwise.
+                    // data.
                     App.SessionService.SetSessions(results);
                     viewModel.Groups = SessionGroup.CreateGroups(new System.Collections.ObjectModel.ObservableCollection<Session>(results));
                     listView.ItemsSource = viewModel.Groups;

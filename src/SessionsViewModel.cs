@@ -62,13 +62,15 @@ namespace communityhealth
 			}
 			lastCancelSource = new CancellationTokenSource();
 			var token = lastCancelSource.Token;
+			var searchText = SearchText;
+			var searchProperty = SearchProperty;
 
 			// Search must be called on a thread with a synchronization context. Results and events
 			// are delivered back on that context.
 			service
 				.SearchAsync(search.Filter, 200, token)
 				.ContinueWith(
-					t => OnSearchCompleted(SearchText, SearchProperty, t),
+					t => OnSearchCompleted(searchText, searchProperty, t),
 					token, 
 					TaskContinuationOptions.None, 
 					TaskScheduler.FromCurrentSynchronizationContext()
@@ -91,6 +93,7 @@ namespace communityhealth
 			SetGroupedSessions();
 
 			Sessions = new ObservableCollection<Session>(search.Results);
+			OnPropertyChanged ("Sessions");
 			
 			if(SearchCompleted != null)
 			{

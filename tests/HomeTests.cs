@@ -81,8 +81,11 @@ namespace Tests
 			Assert.Contains("SESSIONS", run.Run("resume"));
 			Assert.False(running.Enabled);
 			run.Run("sleep");
+			var first = (System.Timers.Timer)timer.GetValue(null);
+			run.Run("sleep");
 			MyFunctions.ClearAllData();
 			Assert.Contains("enter your email", run.Run("resume"));
+			Assert.False(first.Enabled);
 		}
 
 		[Fact]

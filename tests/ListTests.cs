@@ -1,3 +1,5 @@
+using communityhealth;
+using Microsoft.WindowsAzure.MobileServices;
 using Xunit;
 
 namespace Tests
@@ -73,6 +75,24 @@ namespace Tests
 			Assert.Contains("Hugo Irwin", run.Run("type Search for participant = hugo gina"));
 			Assert.Contains("Ann Baker", run.Run("type Search for participant =", "tap sync.png"));
 			Assert.Contains("== Hugo Irwin ==", run.Run("tap Hugo Irwin"));
+		}
+
+		[Fact]
+		public void SyncAfterAFailedFirstLoadShowsTheList()
+		{
+			using var run = new AppRun();
+			run.SignIn(AppRun.Admin);
+			var online = App.mobileService;
+			var offline = new MobileServiceClient(run.Backend.Address + "offline/", "key") { CurrentUser = online.CurrentUser };
+			foreach (var (section, listed) in new[] { ("Programs", "Daily Walking"), ("Instructors", "Sam Patel"), ("Sessions", "Riverside Y") })
+			{
+				App.mobileService = offline;
+				Assert.Contains("!! Error: Check your connection and try again", run.Run("menu", "tap " + section));
+				App.mobileService = online;
+				var screen = run.Run("answer OK", "tap sync.png");
+				Assert.Contains(listed, screen);
+				Assert.DoesNotContain("!! Error", screen);
+			}
 		}
 
 		[Fact]

@@ -1,4 +1,8 @@
+using System.Linq;
+using System.Threading.Tasks;
 using communityhealth;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
 using Xunit;
 
 namespace Tests
@@ -29,6 +33,25 @@ namespace Tests
 			Assert.Contains("Invalid username/password. Please try again", screen);
 			Assert.Contains("Login", screen);
 			Assert.DoesNotContain("SESSIONS", screen);
+		}
+
+		[Fact]
+		public void AProfileThatCannotBeFetchedIsToldAndKeepsTheLoginPage()
+		{
+			var builder = WebApplication.CreateSlimBuilder();
+			builder.WebHost.UseUrls("http://127.0.0.1:0");
+			using var signInOnly = builder.Build();
+			signInOnly.MapPost("/Api/CustomLogin", () => new { user = new { userId = "custom:" + AppRun.Admin }, authenticationToken = "token" });
+			Task.Run(() => signInOnly.StartAsync()).Wait();
+			using var run = new AppRun();
+			App.BackendAddress = signInOnly.Urls.First() + "/";
+			MyFunctions.ClearAllData();
+			var screen = run.SignIn(AppRun.Admin);
+			Assert.Contains("!! Error: Check your connection and try again", screen);
+			screen = run.Run("answer OK");
+			Assert.Contains("Login", screen);
+			Assert.DoesNotContain("(loading...)", screen);
+			Assert.Null(App.Database.GetUserProfile());
 		}
 
 		[Fact]

@@ -143,6 +143,8 @@ namespace communityhealth.Android
         {
             IImageSourceHandler handler = GetHandler(source);
             Bitmap returnValue = null;
+            if (handler == null)
+                return returnValue;
             returnValue = await handler.LoadImageAsync(source, Context);
           
             return returnValue;
@@ -167,7 +169,7 @@ namespace communityhealth.Android
         {
             var scaled = new ScaleDrawable(drawable, (int)GravityFlags.NoGravity, RequestToPixels(width), RequestToPixels(height));
             var wrapper = scaled.Drawable;
-            wrapper.SetBounds(0, 0, width, height);
+            wrapper.SetBounds(0, 0, RequestToPixels(width), RequestToPixels(height));
             return wrapper;
         }
 

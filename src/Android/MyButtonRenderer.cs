@@ -26,6 +26,8 @@ namespace communityhealth.Android
             base.OnElementChanged(e);
 
             var myButton = MyButton;
+            if (myButton == null)
+                return;
             // CustomFont is a file name without extension. ".otf" is appended and the file is
             // looked up in the assets.
             Typeface tf = Typeface.CreateFromAsset(Forms.Context.Assets, myButton.CustomFont + ".otf");
