@@ -1,5 +1,5 @@
 // The phone stand-in: runs the app on its own main-thread loop, shows the visible page as text and
-// takes the user's input by command. The start program and the job tests both drive it.
+// takes the user's input by command. The start program and the tests both drive it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
