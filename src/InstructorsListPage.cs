@@ -75,15 +75,12 @@ namespace communityhealth
 			   }
 		    };
 
-            InstructorsListPage instructorsListPage = this;
-
-            ListView lView = new ListView();
-            lView.IsGroupingEnabled = true;
-            lView.GroupHeaderTemplate = new DataTemplate(typeof (GroupHeaderTemplate));
-            lView.ItemTemplate = new DataTemplate(typeof (InstructorListItemTemplate));
-            lView.HasUnevenRows = true;
-            lView.BackgroundColor = communityhealth.Helpers.Color.DarkTeal.ToFormsColor();
-            instructorsListPage.listView = lView;
+            listView = new ListView();
+            listView.IsGroupingEnabled = true;
+            listView.GroupHeaderTemplate = new DataTemplate(typeof (GroupHeaderTemplate));
+            listView.ItemTemplate = new DataTemplate(typeof (InstructorListItemTemplate));
+            listView.HasUnevenRows = true;
+            listView.BackgroundColor = communityhealth.Helpers.Color.DarkTeal.ToFormsColor();
             // ItemTapped rather than selection, so tapping the same instructor again still
             // navigates.
             listView.ItemTapped += OnItemSelected;
@@ -99,7 +96,7 @@ namespace communityhealth
 			
 		    Title = "Instructors";
 		    var tbi = new ToolbarItem{
-        		Icon = (FileImageSource) "sync.png",
+        		Icon = "sync.png",
         	};
         	// If the first load failed, viewModel is still null and sync runs that load again.
         	tbi.Clicked += async (object sender, EventArgs e) =>

@@ -67,22 +67,21 @@ namespace communityhealth
 			};
 			totalWeightLossLabel.SetBinding(Label.TextProperty, "WeightLossLabel");
 
-			var weeklyWeightLossLabel = new Label
+			var attendanceLabel = new Label
 			{
 				YAlign = TextAlignment.Center,
 				TextColor = Color.White,
 				FontFamily = "Neris-Light",
 				FontSize = 10,
 			};
-			// Shows AttendanceLabel even though the variable is named for weekly weight loss.
-			weeklyWeightLossLabel.SetBinding(Label.TextProperty, "AttendanceLabel");
+			attendanceLabel.SetBinding(Label.TextProperty, "AttendanceLabel");
 
 
 
 			// Spacing 0 fits the five lines of this row into as little height as possible.
 			var lytInner = new StackLayout
 			{
-				Children = { dLytContent, programLabel, dateLabel, totalWeightLossLabel, weeklyWeightLossLabel  },
+				Children = { dLytContent, programLabel, dateLabel, totalWeightLossLabel, attendanceLabel  },
 				Padding = new Thickness(15, 10, 0, 10),
 				VerticalOptions = LayoutOptions.StartAndExpand,
 				Orientation = StackOrientation.Vertical,

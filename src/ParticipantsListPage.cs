@@ -69,7 +69,7 @@ namespace communityhealth
 			};
 			Title = "Participants";
 
-			var syncItem = new ToolbarItem { Icon = (FileImageSource)"sync.png" };
+			var syncItem = new ToolbarItem { Icon = "sync.png" };
 			syncItem.Clicked += async (sender, e) => await Load();
 			ToolbarItems.Add(syncItem);
 		}

@@ -111,7 +111,7 @@ namespace communityhealth
 					Console.WriteLine(error);
 					// A 401 means the stored login is no longer accepted, so the user is told to
 					// sign in again and nothing is reported to Insights.
-					if ((int)error.Response.StatusCode == 401)
+					if (error.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 					{
 						indicator.IsRunning = false;
 						indicator.IsVisible = false;
@@ -178,9 +178,9 @@ namespace communityhealth
 				// Copies into a plain List because SetPrograms takes a List while the API returned
 				// an ObservableCollection.
 				List<Program> mem = new List<Program>();
-				foreach(var participant in programs)
+				foreach(var program in programs)
 				{
-					mem.Add(participant);
+					mem.Add(program);
 				}
 				App.ProgramService.SetPrograms(mem);
 
@@ -194,7 +194,7 @@ namespace communityhealth
 			catch (MobileServiceInvalidOperationException error)
 			{
 				Console.WriteLine(error);
-				if ((int)error.Response.StatusCode == 401)
+				if (error.Response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
 				{
 					indicator.IsRunning = false;
 					indicator.IsVisible = false;

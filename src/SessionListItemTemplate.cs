@@ -86,21 +86,20 @@ namespace communityhealth
             };
             totalWeightLossLabel.SetBinding(Label.TextProperty, "WeightLossLabel");
 
-            var weeklyWeightLossLabel = new Label
+            var attendanceLabel = new Label
             {
 				YAlign = TextAlignment.Center,
 				TextColor = Xamarin.Forms.Color.White,
 				FontFamily = "Neris-Light",
 				FontSize = 10,
             };
-            // Despite the variable name, this label shows AttendanceLabel, not weekly weight loss.
-            weeklyWeightLossLabel.SetBinding(Label.TextProperty, "AttendanceLabel");
+            attendanceLabel.SetBinding(Label.TextProperty, "AttendanceLabel");
 
 			// Order of children sets the display order: schedule first, then weight loss and
 			// attendance.
 			var lytInner = new StackLayout
 			{
-				Children = { dayLayout, timeLayout, locationLayout, totalWeightLossLabel, weeklyWeightLossLabel  },
+				Children = { dayLayout, timeLayout, locationLayout, totalWeightLossLabel, attendanceLabel  },
 				Padding = new Thickness(15, 10, 0, 10),
 				VerticalOptions = LayoutOptions.StartAndExpand,
 				Orientation = StackOrientation.Vertical,

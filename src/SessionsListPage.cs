@@ -32,7 +32,7 @@ namespace communityhealth
             this.programID = programID;
             this.instructorID = instructorID;
             indicator = new ActivityIndicator() {IsEnabled = true, Color = Xamarin.Forms.Color.White, IsRunning = true, IsVisible = true };
-            var settingsImage = new Image
+            var searchImage = new Image
             {
                 Source = "search.png",
                 VerticalOptions = LayoutOptions.Center
@@ -53,7 +53,7 @@ namespace communityhealth
                 Spacing = 10,
                 Children =
                 { 
-                    settingsImage,
+                    searchImage,
                     searchEntry,
                 }
 
@@ -106,7 +106,7 @@ namespace communityhealth
             Title = "Sessions";
             var refreshToolbar = new ToolbarItem
             {
-                Icon = (FileImageSource)"sync.png"
+                Icon = "sync.png"
             };
 
 
@@ -184,7 +184,6 @@ namespace communityhealth
                         indicator.IsRunning = false;
                         indicator.IsVisible = false;
                         await DisplayAlert("Error", "Check your connection and try again", "OK");
-                        MobileServiceInvalidOperationException error = ex;
                         Insights.Report(ex, new Dictionary<string, string>
                             {
                                 {"Action", "GetData"},
@@ -198,7 +197,6 @@ namespace communityhealth
                     indicator.IsRunning = false;
                     indicator.IsVisible = false;
                     await DisplayAlert("Error", "Check your connection and try again", "OK");
-                    Exception error = ex;
                     Insights.Report(ex, new Dictionary<string, string>
                             {
                                 {"Action", "GetData"},
@@ -284,13 +282,13 @@ namespace communityhealth
                     searchEntry.TextChanged += OnValueChanged;
 
                     BindingContext = viewModel;
-                    var participants = new List<Session>();
-                    foreach (var member in results)
+                    var sessions = new List<Session>();
+                    foreach (var session in results)
                     {
-                        participants.Add(member);
+                        sessions.Add(session);
                     }
-                    App.SessionService.SetSessions(participants);
-                    viewModel.Groups = SessionGroup.CreateGroups(new System.Collections.ObjectModel.ObservableCollection<Session>(participants));
+                    App.SessionService.SetSessions(sessions);
+                    viewModel.Groups = SessionGroup.CreateGroups(new System.Collections.ObjectModel.ObservableCollection<Session>(sessions));
                     listView.ItemsSource = viewModel.Groups;
                     indicator.IsRunning = false;
                     indicator.IsVisible = false;
@@ -310,7 +308,6 @@ namespace communityhealth
                         indicator.IsRunning = false;
                         indicator.IsVisible = false;
                         await DisplayAlert("Error", "Check your connection and try again", "OK");
-                        MobileServiceInvalidOperationException error = ex;
                         Insights.Report(ex, new Dictionary<string, string>
                         {
                             {"Action", "GetData"},
@@ -324,7 +321,6 @@ namespace communityhealth
                     indicator.IsRunning = false;
                     indicator.IsVisible = false;
                     await DisplayAlert("Error", "Check your connection and try again", "OK");
-                    Exception error = ex;
                     Insights.Report(ex, new Dictionary<string, string>
                         {
                             {"Action", "GetData"},
@@ -493,15 +489,15 @@ namespace communityhealth
         /// order even when titles come from first names. Groups are then sorted by title. A null or
         /// empty name in the chosen field throws when its first letter is taken.
         /// </summary>
-        public static ObservableCollection<ParticipantGroup> CreateGroups(IEnumerable<Participant> instructors, bool groupByLastName)
+        public static ObservableCollection<ParticipantGroup> CreateGroups(IEnumerable<Participant> participants, bool groupByLastName)
         {
             var headers = new Dictionary<string, ParticipantGroup>();
 
-            foreach (var instructor in instructors.OrderBy(x => x.LastName))
+            foreach (var participant in participants.OrderBy(x => x.LastName))
             {
                 // The first letter is upper-cased with the invariant culture, so "a" and "A" land
                 // in the same group whatever the device locale.
-                var title = (groupByLastName) ? instructor.LastName.Substring(0, 1).ToUpperInvariant() : instructor.FirstName.Substring(0, 1).ToUpperInvariant();
+                var title = (groupByLastName) ? participant.LastName.Substring(0, 1).ToUpperInvariant() : participant.FirstName.Substring(0, 1).ToUpperInvariant();
 
                 ParticipantGroup header;
                 // One group per title. The first participant with a given letter creates the
@@ -511,7 +507,7 @@ namespace communityhealth
                     header = new ParticipantGroup(title);
                     headers.Add(title, header);
                 }
-                header.Participants.Add(instructor);
+                header.Participants.Add(participant);
             }
 
             // Dictionary order is not guaranteed, so the groups are sorted by title before being

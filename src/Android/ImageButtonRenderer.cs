@@ -10,8 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Button = Android.Widget.Button;
 using ImageButton = communityhealth.ImageButton;
-using AImageButton = Xamarin.Forms.Button;
-using ImageDrawable = Xamarin.Forms.ImageSource;
 using Application = Android.App.Application;
 
 [assembly: ExportRenderer(typeof(communityhealth.ImageButton), typeof(communityhealth.Android.ImageButtonRenderer))]
@@ -30,7 +28,7 @@ namespace communityhealth.Android
         /// Picks the Forms loader that matches the source type. Any other ImageSource subclass
         /// gives null.
         /// </summary>
-        private static IImageSourceHandler GetHandler(ImageDrawable source)
+        private static IImageSourceHandler GetHandler(ImageSource source)
         {
             IImageSourceHandler returnValue = null;
             if (source is UriImageSource)
@@ -66,7 +64,7 @@ namespace communityhealth.Android
         /// This is async void because the override cannot return a Task. The image loads only after
         /// base setup has created Control.
         /// </summary>
-        protected override async void OnElementChanged(ElementChangedEventArgs<AImageButton> e)
+        protected override async void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
         {
 
             base.OnElementChanged(e);
@@ -139,7 +137,7 @@ namespace communityhealth.Android
             }
         }
 
-        private async Task<Bitmap> GetBitmapAsync(ImageDrawable source)
+        private async Task<Bitmap> GetBitmapAsync(ImageSource source)
         {
             IImageSourceHandler handler = GetHandler(source);
             Bitmap returnValue = null;
